@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class AutoRotateObject : MonoBehaviour
+{
+    private bool rotating;
+    public int dir = 1;
+
+    private float speed = 50f;
+
+    void OnMouseDown()
+    {
+        // Each click toggles rotation, and restarting also reverses the direction.
+        this.rotating = !this.rotating;
+        if (this.rotating)
+            dir = dir<0 ? 1 : -1;
+        
+        
+    }
+
+    void Start()
+    {
+    	animation.GetClip("idle1").wrapMode = WrapMode.PingPong;
+        animation.Play("idle1");
+        // Random spread of plus or minus 10 keeps instances out of sync. speed is not used for the
+        // rotation rate, which stays 60 degrees per second.
+        speed += UnityEngine.Random.Range(-10.0f, 10.0f);
+        rotating = true;
+
+    }
+
+    void Update()
+    {
+        if (this.rotating)
+        {
+            base.transform.Rotate(Vector3.up * 60.0f * Time.deltaTime * dir);
+        }
+    }
+}
