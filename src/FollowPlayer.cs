@@ -36,7 +36,7 @@ public class FollowPlayer : MonoBehaviour {
     }
 
     void Retract() {
-
+        GameLogic.nippleactive = false;
     }
     
     void OnTriggerEnter(Collider co)
