@@ -58,9 +58,9 @@ public class CameraEye : MonoBehaviour {
     void OnGUI() {
         // Only execute when the current event is a repaint (rendering the scene for display) event.
         if (Event.current.type.Equals(EventType.Repaint)) {
-            // Each eyelid covers amount/2 of the screen, so amount 2 closes the eye fully and 0.5
-            // leaves a quarter top and bottom.
-            float bheight = Screen.height * (amount/2.0f);
+            // Each eyelid covers 1/(2*amount) of the screen, so amount 2 leaves a quarter top and
+            // bottom and 0.5 closes the eye fully.
+            float bheight = Screen.height / (amount * 2.0f);
             
     		Graphics.DrawTexture(new Rect(0.0f, 0.0f, Screen.width, bheight), renderTexture, mat);
 	
