@@ -21,8 +21,7 @@ public class AutoRotateObject : MonoBehaviour
     {
     	animation.GetClip("idle1").wrapMode = WrapMode.PingPong;
         animation.Play("idle1");
-        // Random spread of plus or minus 10 keeps instances out of sync. speed is not used for the
-        // rotation rate, which stays 60 degrees per second.
+        // Random spread of plus or minus 10 keeps instances out of sync.
         speed += UnityEngine.Random.Range(-10.0f, 10.0f);
         rotating = true;
 
@@ -32,7 +31,7 @@ public class AutoRotateObject : MonoBehaviour
     {
         if (this.rotating)
         {
-            base.transform.Rotate(Vector3.up * 60.0f * Time.deltaTime * dir);
+            base.transform.Rotate(Vector3.up * speed * Time.deltaTime * dir);
         }
     }
 }
