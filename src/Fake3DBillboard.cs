@@ -29,11 +29,11 @@ public class Fake3DBillboard : MonoBehaviour
 		
 		// can only really do orthogonal views
 		Quaternion[] possiblerotations = new Quaternion[views];
-		// Candidate 0 faces the camera; each later one adds i*360/views degrees to the previous
+		// Candidate 0 faces the camera; each later one adds 360/views degrees to the previous
 		// one.
 		possiblerotations[0] = Quaternion.LookRotation(lookat, Vector3.up);
 		for (int i=1; i<views; ++i)
-			possiblerotations[i] = possiblerotations[i-1] * Quaternion.Euler(0, i*360f/views, 0);
+			possiblerotations[i] = possiblerotations[i-1] * Quaternion.Euler(0, 360f/views, 0);
 		
 		// which is most appropriate
         Vector3 desiredforward = transform.parent.forward;
