@@ -10,8 +10,8 @@ public class AutoRotateObject : MonoBehaviour
     void OnMouseDown()
     {
         // Each click toggles rotation, and restarting also reverses the direction.
-        this.rotating = !this.rotating;
-        if (this.rotating)
+        rotating = !rotating;
+        if (rotating)
             dir = dir<0 ? 1 : -1;
         
         
@@ -22,16 +22,16 @@ public class AutoRotateObject : MonoBehaviour
     	animation.GetClip("idle1").wrapMode = WrapMode.PingPong;
         animation.Play("idle1");
         // Random spread of plus or minus 10 keeps instances out of sync.
-        speed += UnityEngine.Random.Range(-10.0f, 10.0f);
+        speed += Random.Range(-10.0f, 10.0f);
         rotating = true;
 
     }
 
     void Update()
     {
-        if (this.rotating)
+        if (rotating)
         {
-            base.transform.Rotate(Vector3.up * speed * Time.deltaTime * dir);
+            transform.Rotate(Vector3.up * speed * Time.deltaTime * dir);
         }
     }
 }
