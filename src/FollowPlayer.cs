@@ -19,10 +19,7 @@ public class FollowPlayer : MonoBehaviour {
     void Update()
     {
 	    // The creature follows only after the court lady's feeding prompt sets this flag.
-	    bool active = GameLogic.nippleactive;
-
-        
-        if (active)
+        if (GameLogic.nippleactive)
         {
             // Hovers at height 8 plus up to amplitude of Perlin noise; phase keeps several
             // followers out of step.
