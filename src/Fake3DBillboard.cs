@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using System.Collections.Generic;
 
 public class Fake3DBillboard : MonoBehaviour
 {
@@ -37,10 +36,9 @@ public class Fake3DBillboard : MonoBehaviour
 		
 		// which is most appropriate
         Vector3 desiredforward = transform.parent.forward;
-        List<Quaternion> list = new List<Quaternion>(possiblerotations);
         // Chooses the candidate closest to the pivot's forward, snapping the sprite to a fixed set
         // of views.
-        transform.rotation = list.OrderBy(
+        transform.rotation = possiblerotations.OrderBy(
                 q => Vector3.Angle(q * Vector3.forward, desiredforward)
             ).First();
 	}
