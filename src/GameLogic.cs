@@ -72,20 +72,20 @@ public class GameLogic : MonoBehaviour
 	private void Swap() {
 		Debug.Log ("swapping");
 		closed = !closed;
-		var l0 = LightmapSettings.lightmaps;
+		var lightmaps = LightmapSettings.lightmaps;
 		
 		if (!closed) {
-			l0[0].lightmapFar = arena_lm_far0;
-			l0[0].lightmapNear = arena_lm_near0;
+			lightmaps[0].lightmapFar = arena_lm_far0;
+			lightmaps[0].lightmapNear = arena_lm_near0;
 			portcullis.active = false;
 		} else {
-			l0[0].lightmapFar = arena_lm_far1;
-			l0[0].lightmapNear = arena_lm_near1;
+			lightmaps[0].lightmapFar = arena_lm_far1;
+			lightmaps[0].lightmapNear = arena_lm_near1;
 			portcullis.active = true;
 		}
         
         // The lightmaps array is a copy; it must be assigned back for the change to take effect.
-        LightmapSettings.lightmaps = l0;
+        LightmapSettings.lightmaps = lightmaps;
 	}
 
 	void Start () {
